@@ -161,6 +161,13 @@ public class LevelMenuSystem : MonoBehaviour {
 		}
 	}
 
+	public void btn_Level(int ButtonNumber)
+	{
+		audio.PlayOneShot(audioClip);
+		// Level n is scene n+1.
+		Application.LoadLevel(CurrentPanelPage*LevelButtons.Length + ButtonNumber + 1);
+	}
+
 	void TotalStarsCount()
 	{
 		int TotalStarsCount = 0;

@@ -110,6 +110,18 @@ public class GameTests
 	}
 
 	[Fact]
+	public void LevelButtonsOpenTheLevelShown()
+	{
+		Load(1);
+		Tap("btn_Right");
+		Tap("btn_Level", 3);
+		Assert.Equal(12, Application.loadedLevel);
+		Host.Frame(0);
+		Assert.Equal("610", Text("Time"));
+		Assert.Equal(new[] { "click", "click" }, Output());
+	}
+
+	[Fact]
 	public void LevelMenuAddsUpTheSavedStars()
 	{
 		PlayerPrefs.SetInt("Level_1_StarsCount", 3);
