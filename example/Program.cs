@@ -39,17 +39,19 @@ public static class Program
 					Host.Exit(GameObject.Find(arg));
 					break;
 				case "look":
-					foreach (var g in Host.Scene)
-						if (g.activeInHierarchy)
-							Console.WriteLine("  " + g.name + (g.transform.position == default ? "" : " " + g.transform.position)
-								+ (g.GetComponent<Text>() is Text t ? " \"" + t.text + "\"" : "")
-								+ (g.GetComponent<Image>() is Image i ? (i.enabled ? " " + i.color : " hidden") : ""));
 					break;
 				default:
 					Console.WriteLine("commands: tap METHOD [N], back, wait SECONDS, enter NAME, exit NAME, look");
 					break;
 			}
 			Host.Frame(0.1f);
+			// What the player sees is the frame drawn after its Update.
+			if (line.Trim() == "look")
+				foreach (var g in Host.Scene)
+					if (g.activeInHierarchy)
+						Console.WriteLine("  " + g.name + (g.transform.position == default ? "" : " " + g.transform.position)
+							+ (g.GetComponent<Text>() is Text t ? " \"" + t.text + "\"" : "")
+							+ (g.GetComponent<Image>() is Image i ? (i.enabled ? " " + i.color : " hidden") : ""));
 		}
 	}
 
