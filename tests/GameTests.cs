@@ -14,8 +14,11 @@ public class GameTests
 
 	public GameTests()
 	{
-		Console.SetOut(output);
+		// Drops the last test's scene and its pending coroutines before output is read.
 		Host.Build = Scenes.Build;
+		Application.LoadLevel(0);
+		Host.Frame(0);
+		Console.SetOut(output);
 		PlayerPrefs.DeleteKey("PlayedLevel");
 		PlayerPrefs.DeleteKey("LevelCount");
 		for (int i = 1; i <= 20; i++)
