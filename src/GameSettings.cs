@@ -15,6 +15,7 @@ public class GameSettings : MonoBehaviour {
 	public GameObject UI_GameWinPanel;
 	public GameObject UI_Pause;
 	private float TotalTime;
+	private float LevelTime;
 	private GameObject Car;
 	private int LevelNumber;
 	public GameObject[] PlayCars;
@@ -70,6 +71,7 @@ public class GameSettings : MonoBehaviour {
 		LevelNumber = Application.loadedLevel-1;
 		// Level 1 gets 60 + 50 = 110 seconds and level 3 gets 210; each level adds 50 seconds.
 		TotalTime = 60+(LevelNumber*50);
+		LevelTime = TotalTime;
 		Time.timeScale = 1;
 		// TotalTime becomes an absolute deadline on the Time.time clock, so the remaining time is
 		// TotalTime - Time.time.
@@ -143,9 +145,8 @@ public class GameSettings : MonoBehaviour {
 		else
 		{
 				Debug.Log("asdasd");
-			// IndexOf is a substring match, so "1" is found inside "10," and level 1 is not
-			// appended if level 10 was recorded first.
-			if(PlayerPrefs.GetString("PlayedLevel").IndexOf(LevelNumber.ToString()) < 0)
+			// Entries end with a comma; a leading one makes IndexOf match whole entries only.
+			if((","+PlayerPrefs.GetString("PlayedLevel")).IndexOf(","+LevelNumber+",") < 0)
 			{
 				Debug.Log("Ustune eklendi: "+PlayerPrefs.GetString("PlayedLevel"));
 				string lvls = PlayerPrefs.GetString("PlayedLevel") ;
@@ -165,20 +166,19 @@ public class GameSettings : MonoBehaviour {
 			// lower a level's stars.
 			PlayerPrefs.DeleteKey("Level_"+LevelNumber+"_StarsCount");
 
-			// Stars are compared against TotalTime, which includes the load-time offset added in
-			// Awake, and not against the level duration alone.
+			// Stars are compared against LevelTime, the level's own seconds.
 			float a = (TotalTime - Time.time);
-			if(a>(TotalTime*50/100))
+			if(a>(LevelTime*50/100))
 			{
 				print("Level_"+LevelNumber+"_StarsCount:3");
 				PlayerPrefs.SetInt("Level_"+LevelNumber+"_StarsCount",3);
 			}
-			else if((TotalTime*50/100)>a  && a>(TotalTime*30/100))
+			else if((LevelTime*50/100)>=a  && a>(LevelTime*30/100))
 			{
 				print("Level_"+LevelNumber+"_StarsCount:2");
 				PlayerPrefs.SetInt("Level_"+LevelNumber+"_StarsCount",2);
 			}
-			else if((TotalTime*30/100) > a  && a >(TotalTime*10/100))
+			else if((LevelTime*30/100) >= a  && a >(LevelTime*10/100))
 			{
 				print("Level_"+LevelNumber+"_StarsCount:1");
 				PlayerPrefs.SetInt("Level_"+LevelNumber+"_StarsCount",1);
@@ -314,18 +314,18 @@ public class GameSettings : MonoBehaviour {
 
             float a = (TotalTime - Time.time);
             // At 110 seconds, more than 55 remaining earns 3 stars, more than 33 earns 2, more
-            // than 11 earns 1. A value exactly on a boundary falls through to 0.
-            if (a > (TotalTime * 50 / 100))
+            // than 11 earns 1. A value exactly on a boundary earns the lower rating.
+            if (a > (LevelTime * 50 / 100))
             {
                 print("Level_" + LevelNumber + "_StarsCount:3");
                 PlayerPrefs.SetInt("Level_" + LevelNumber + "_StarsCount", 3);
             }
-            else if ((TotalTime * 50 / 100) > a && a > (TotalTime * 30 / 100))
+            else if ((LevelTime * 50 / 100) >= a && a > (LevelTime * 30 / 100))
             {
                 print("Level_" + LevelNumber + "_StarsCount:2");
                 PlayerPrefs.SetInt("Level_" + LevelNumber + "_StarsCount", 2);
             }
-            else if ((TotalTime * 30 / 100) > a && a > (TotalTime * 10 / 100))
+            else if ((LevelTime * 30 / 100) >= a && a > (LevelTime * 10 / 100))
             {
                 print("Level_" + LevelNumber + "_StarsCount:1");
                 PlayerPrefs.SetInt("Level_" + LevelNumber + "_StarsCount", 1);

@@ -226,6 +226,36 @@ public class GameTests
 		Assert.Equal(new[] { "interstitial ad" }, Output());
 	}
 
+	// At 110 seconds: more than 55 left earns 3 stars, more than 33 earns 2, more than 11 earns 1.
+	[Theory]
+	[InlineData(100, 60, 3)]
+	[InlineData(0, 55, 2)]
+	[InlineData(0, 33, 1)]
+	[InlineData(0, 11, 0)]
+	public void StarsAreMeasuredAgainstTheLevelsOwnSeconds(float menuSeconds, float secondsLeft, int stars)
+	{
+		Load(1);
+		Host.Frame(menuSeconds);
+		Load(2);
+		CollectAll();
+		Host.Frame(110 - secondsLeft);
+		Program.Tap("fnc_LevelCompleted");
+		Assert.Equal(stars, PlayerPrefs.GetInt("Level_1_StarsCount"));
+	}
+
+	[Fact]
+	public void PlayedLevelRecordsWholeLevelNumbers()
+	{
+		foreach (int scene in new[] { 11, 2 })
+		{
+			Load(scene);
+			CollectAll();
+			Tap("fnc_LevelCompleted");
+		}
+		Assert.Equal("10,1,", PlayerPrefs.GetString("PlayedLevel"));
+		Assert.Equal(11, PlayerPrefs.GetInt("LevelCount"));
+	}
+
 	[Fact]
 	public void RunningOutOfTimeEndsTheGameOnceAndBlocksAWin()
 	{
