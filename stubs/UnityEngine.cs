@@ -290,7 +290,7 @@ namespace UnityEngine
 				triggers.Clear();
 				routines.Clear();
 				Build(Application.loadedLevel);
-				foreach (var b in Scripts(Scene.ToArray()))
+				foreach (var b in Scripts(Scene))
 					b.Message("Awake");
 			}
 		}
