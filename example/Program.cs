@@ -20,8 +20,8 @@ public static class Program
 		while (!quit && (line = Console.ReadLine()) != null)
 		{
 			string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			string arg = w.Length > 1 ? w[1] : null;
-			switch (w.Length == 0 ? "" : w[0])
+			string command = w.Length == 0 ? "" : w[0], arg = w.Length > 1 ? w[1] : null;
+			switch (command)
 			{
 				case "tap":
 					Tap(arg, w.Length > 2 ? int.Parse(w[2]) : null);
@@ -46,7 +46,7 @@ public static class Program
 			}
 			Host.Frame(0.1f);
 			// What the player sees is the frame drawn after its Update.
-			if (line.Trim() == "look")
+			if (command == "look")
 				foreach (var g in Host.Scene)
 					if (g.activeInHierarchy)
 						Console.WriteLine("  " + g.name + (g.transform.position == default ? "" : " " + g.transform.position)

@@ -250,8 +250,7 @@ namespace UnityEngine
 		public static void Exit(GameObject trigger)
 		{
 			triggers.Remove(trigger);
-			foreach (var b in Scripts(new[] { trigger }))
-				b.Message("OnTriggerExit", Car());
+			trigger.SendMessage("OnTriggerExit", Car());
 		}
 
 		internal static void Run(MonoBehaviour owner, IEnumerator routine)
@@ -273,8 +272,8 @@ namespace UnityEngine
 			foreach (var b in live)
 				b.Message("Update");
 			triggers.RemoveAll(t => t == null);
-			foreach (var b in Scripts(triggers))
-				b.Message("OnTriggerStay", Car());
+			foreach (var t in triggers.ToArray())
+				t.SendMessage("OnTriggerStay", Car());
 			foreach (var r in routines.Where(r => r.due <= Time.time).ToArray())
 			{
 				routines.Remove(r);
