@@ -66,10 +66,13 @@ public static class Scenes
 		Child("PopupText", s.Popup).AddComponent<Text>();
 		foreach (var panel in new[] { s.UI_GameOverPanel, s.UI_GameWinPanel, s.UI_Pause, s.Popup })
 			panel.SetActive(false);
-		var car = new GameObject("Car") { tag = "Car" };
-		car.AddComponent<Collider>();
-		Host.Scene.Remove(car);
-		s.PlayCars = new[] { car };
+		s.PlayCars = new[] { new GameObject("Car"), new GameObject("Bus") };
+		foreach (var car in s.PlayCars)
+		{
+			car.tag = "Car";
+			car.AddComponent<Collider>();
+			Host.Scene.Remove(car);
+		}
 		s.MoreGamesString = "Example+Games";
 
 		new GameObject("StartPoint").transform.position = new Vector3(0, 0, -20);

@@ -34,9 +34,11 @@ public class GameSettings : MonoBehaviour {
 	{
 		GameObject StartPoint = GameObject.Find("StartPoint");
 
-		// The key is written just before it is checked, so the LoadLevel(1) branch never runs and
-		// PlayCars[0] is always the car used.
-		PlayerPrefs.SetString("PlayerCar",PlayCars[0].name);
+		// PlayCars[0] is the default until a car is chosen, so the LoadLevel(1) branch never runs.
+		if(! PlayerPrefs.HasKey("PlayerCar"))
+		{
+			PlayerPrefs.SetString("PlayerCar",PlayCars[0].name);
+		}
 		if(! PlayerPrefs.HasKey("PlayerCar"))
 		{
 			Application.LoadLevel(1);

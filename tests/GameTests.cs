@@ -21,6 +21,7 @@ public class GameTests
 		Console.SetOut(output);
 		PlayerPrefs.DeleteKey("PlayedLevel");
 		PlayerPrefs.DeleteKey("LevelCount");
+		PlayerPrefs.DeleteKey("PlayerCar");
 		for (int i = 1; i <= 20; i++)
 			PlayerPrefs.DeleteKey("Level_" + i + "_StarsCount");
 	}
@@ -158,6 +159,10 @@ public class GameTests
 		Assert.False(Obj("Popup").activeInHierarchy);
 		StartApp.StartAppWrapper.showAd();
 		Assert.Equal(new[] { "interstitial ad" }, Output());
+		// A car chosen before is kept.
+		PlayerPrefs.SetString("PlayerCar", "Bus");
+		Load(2);
+		Assert.Equal("Bus(Clone)", GameObject.FindGameObjectsWithTag("Car").Single().name);
 	}
 
 	[Fact]
