@@ -159,7 +159,7 @@ public class GameSettings : MonoBehaviour {
 
 	public void fnc_LevelCompleted()
 	{
-		if(ResultCount== TotalStudentCount)
+		if(ResultCount== TotalStudentCount && flagGameWin && flagGameOver)
 		{
 			GUI_object.SetActive(false);
 			LevelMenuControl();

@@ -271,8 +271,10 @@ public class GameTests
 		Assert.Equal(new[] { "interstitial ad" }, Output());
 		CollectAll();
 		Tap("GameWin");
+		Tap("fnc_LevelCompleted");
 		Assert.False(Obj("GameWinPanel").activeInHierarchy);
 		Assert.False(PlayerPrefs.HasKey("Level_1_StarsCount"));
+		Assert.False(PlayerPrefs.HasKey("LevelCount"));
 	}
 
 	[Fact]
