@@ -93,7 +93,7 @@ public class GameSettings : MonoBehaviour {
         // during play.
         if (Input.GetKeyUp(KeyCode.Escape) && flagGameWin && flagGameOver)
         {
-            UI_Pause.SetActive(true);
+            btn_Pause();
         }
 
         if(! (TotalTime - Time.time <=0))

@@ -298,6 +298,9 @@ public class GameTests
 		Assert.Equal(1, Time.timeScale);
 		Back();
 		Assert.True(Obj("PausePanel").activeInHierarchy);
+		Assert.True(AudioListener.pause);
+		Program.Wait(200);
+		Assert.False(Obj("GameOverPanel").activeInHierarchy);
 		var music = GameObject.Find("BG_Music").GetComponent<AudioSource>();
 		Tap("btn_Music");
 		Assert.Equal(0, music.volume);
