@@ -71,6 +71,10 @@ public class WalkToTarget : MonoBehaviour {
 	}
 
 	void OnTriggerExit (Collider other) {
+		if(other.transform.root.tag != "Car")
+		{
+			return;
+		}
 		PlayerPrefs.SetInt("MainCamera",0);
 
 		WarningSign.enabled = false;
