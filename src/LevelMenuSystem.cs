@@ -91,26 +91,26 @@ public class LevelMenuSystem : MonoBehaviour {
 	}
 
 
-	void ShowButtons(int ButtonCount , int PageCount)
+	void ShowButtons(int ButtonCount , int Page)
 	{
-		ResetButtons(PageCount);
+		ResetButtons(Page);
 		for(int i = ButtonCount; i < LevelButtons.Length;i++)
 		{
 			LevelButtons[i].gameObject.SetActive(false);
 		}
 	}
 
-	void ResetButtons(int PageCount)
+	void ResetButtons(int Page)
 	{
 		int t =1;
 		// Page p starts at level p*Length + 1; page 1 with 8 buttons shows levels 9 to 16.
-		int basamak = PageCount * LevelButtons.Length;
+		int basamak = Page * LevelButtons.Length;
 		foreach(Button B in LevelButtons)
 		{
-			int textinn = t + basamak;
+			int levelNumber = t + basamak;
 
 			B.gameObject.SetActive(true);
-			B.GetComponentInChildren<Text>().text= textinn.ToString();
+			B.GetComponentInChildren<Text>().text= levelNumber.ToString();
 			t++;
 		}
 	}
