@@ -122,11 +122,11 @@ public class GameSettings : MonoBehaviour {
 			StudentsCount.GetComponentInChildren<Text>().text = "Passengers: "+ResultCount+" / "+TotalStudentCount;
 		}
     }
-    IEnumerator coLoadLevel(int levelName, float delay)
+    IEnumerator coLoadLevel(int levelIndex, float delay)
     {
 
         yield return new WaitForSeconds(delay);
-        Application.LoadLevel(levelName);
+        Application.LoadLevel(levelIndex);
     }
 	void LevelMenuControl()
 	{
@@ -169,18 +169,18 @@ public class GameSettings : MonoBehaviour {
 			PlayerPrefs.DeleteKey("Level_"+LevelNumber+"_StarsCount");
 
 			// Stars are compared against LevelTime, the level's own seconds.
-			float a = (TotalTime - Time.time);
-			if(a>(LevelTime*50/100))
+			float timeLeft = (TotalTime - Time.time);
+			if(timeLeft>(LevelTime*50/100))
 			{
 				print("Level_"+LevelNumber+"_StarsCount:3");
 				PlayerPrefs.SetInt("Level_"+LevelNumber+"_StarsCount",3);
 			}
-			else if((LevelTime*50/100)>=a  && a>(LevelTime*30/100))
+			else if((LevelTime*50/100)>=timeLeft  && timeLeft>(LevelTime*30/100))
 			{
 				print("Level_"+LevelNumber+"_StarsCount:2");
 				PlayerPrefs.SetInt("Level_"+LevelNumber+"_StarsCount",2);
 			}
-			else if((LevelTime*30/100) >= a  && a >(LevelTime*10/100))
+			else if((LevelTime*30/100) >= timeLeft  && timeLeft >(LevelTime*10/100))
 			{
 				print("Level_"+LevelNumber+"_StarsCount:1");
 				PlayerPrefs.SetInt("Level_"+LevelNumber+"_StarsCount",1);
@@ -314,20 +314,20 @@ public class GameSettings : MonoBehaviour {
 
             PlayerPrefs.DeleteKey("Level_" + LevelNumber + "_StarsCount");
 
-            float a = (TotalTime - Time.time);
+            float timeLeft = (TotalTime - Time.time);
             // At 110 seconds, more than 55 remaining earns 3 stars, more than 33 earns 2, more
             // than 11 earns 1. A value exactly on a boundary earns the lower rating.
-            if (a > (LevelTime * 50 / 100))
+            if (timeLeft > (LevelTime * 50 / 100))
             {
                 print("Level_" + LevelNumber + "_StarsCount:3");
                 PlayerPrefs.SetInt("Level_" + LevelNumber + "_StarsCount", 3);
             }
-            else if ((LevelTime * 50 / 100) >= a && a > (LevelTime * 30 / 100))
+            else if ((LevelTime * 50 / 100) >= timeLeft && timeLeft > (LevelTime * 30 / 100))
             {
                 print("Level_" + LevelNumber + "_StarsCount:2");
                 PlayerPrefs.SetInt("Level_" + LevelNumber + "_StarsCount", 2);
             }
-            else if ((LevelTime * 30 / 100) >= a && a > (LevelTime * 10 / 100))
+            else if ((LevelTime * 30 / 100) >= timeLeft && timeLeft > (LevelTime * 10 / 100))
             {
                 print("Level_" + LevelNumber + "_StarsCount:1");
                 PlayerPrefs.SetInt("Level_" + LevelNumber + "_StarsCount", 1);
@@ -384,10 +384,10 @@ public class GameSettings : MonoBehaviour {
         Application.LoadLevel(1);
 
     }
-    IEnumerator _Wait(float v)
+    IEnumerator _Wait(float delay)
     {
         
-        yield return new WaitForSeconds(v);
+        yield return new WaitForSeconds(delay);
         // The next ad is requested right after one is shown, so a later round has one ready.
         StartApp.StartAppWrapper.showAd();
         StartApp.StartAppWrapper.loadAd();
