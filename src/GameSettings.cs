@@ -152,7 +152,7 @@ public class GameSettings : MonoBehaviour {
 			{
 				Debug.Log("Ustune eklendi: "+PlayerPrefs.GetString("PlayedLevel"));
 				string lvls = PlayerPrefs.GetString("PlayedLevel") ;
-				PlayerPrefs.SetString("PlayedLevel", (lvls+string.Empty+LevelNumber.ToString())+",");
+				PlayerPrefs.SetString("PlayedLevel", lvls+LevelNumber.ToString()+",");
 			}
 		}
 	}
